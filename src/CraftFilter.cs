@@ -20,7 +20,7 @@ namespace CraftFilter
         {
             mesh.Clear();
             Vector2 center = GetPixelAdjustedRect().center;
-            if (shape == IconShape.Show)
+            if (shape == IconShape.Close)
             {
                 AddStroke(mesh, center + new Vector2(-3.5F, -3.5F), center + new Vector2(3.5F, 3.5F));
                 AddStroke(mesh, center + new Vector2(-3.5F, 3.5F), center + new Vector2(3.5F, -3.5F));
@@ -59,7 +59,7 @@ namespace CraftFilter
 
     internal enum IconShape
     {
-        Show,
+        Close,
         ChevronLeft,
         ChevronDown,
         ChevronRight

@@ -25,3 +25,12 @@ internal static class FoodPresets
         return (FoodPreset)((health ? 1 : 0) | (stamina ? 2 : 0) | (eitr ? 4 : 0));
     }
 }
+
+[Flags]
+internal enum FoodPreset
+{
+    None = 0,
+    Health = 1,
+    Stamina = 2,
+    Eitr = 4
+}

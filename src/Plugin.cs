@@ -50,7 +50,7 @@ namespace CraftFilter
 
         private void OnDestroy()
         {
-            harmony?.UnpatchSelf();
+            harmony?.UnpatchAll(harmony.Id);
             bar?.Remove();
             instance = null;
         }
@@ -281,6 +281,13 @@ namespace CraftFilter
                 return true;
             }
         }
+    }
+
+    internal enum PresetStation
+    {
+        None,
+        Food,
+        Equipment
     }
 
     internal sealed class PresetOption
