@@ -152,6 +152,11 @@ namespace CraftFilter
                     if (!recipe || !recipe.m_item ||
                         (upgrading ? recipe.m_noCraftOnlyUpgrade : !upgradableItems.Contains(recipe.m_item.m_itemData.m_shared.m_name)))
                     {
+                        // Tags cached under the other tab would keep a skipped recipe under a preset.
+                        if (recipe)
+                        {
+                            recipeTags.Remove(recipe);
+                        }
                         continue;
                     }
                     if (!recipeTags.TryGetValue(recipe, out HashSet<string> tags))
