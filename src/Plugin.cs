@@ -134,9 +134,9 @@ namespace CraftFilter
                 // When InCraftTab is true, only m_noCraftOnlyUpgrade recipes are dropped.
                 // Otherwise a recipe counts only if the player holds its item below max quality,
                 // matched by shared name.
-                bool upgrading = inventory.InCraftTab();
+                bool crafting = inventory.InCraftTab();
                 HashSet<string> upgradableItems = new HashSet<string>(StringComparer.Ordinal);
-                if (!upgrading)
+                if (!crafting)
                 {
                     foreach (ItemDrop.ItemData item in player.GetInventory().GetAllItems())
                     {
@@ -150,7 +150,7 @@ namespace CraftFilter
                 foreach (Recipe recipe in recipes)
                 {
                     if (!recipe || !recipe.m_item ||
-                        (upgrading ? recipe.m_noCraftOnlyUpgrade : !upgradableItems.Contains(recipe.m_item.m_itemData.m_shared.m_name)))
+                        (crafting ? recipe.m_noCraftOnlyUpgrade : !upgradableItems.Contains(recipe.m_item.m_itemData.m_shared.m_name)))
                     {
                         // Tags cached under the other tab would keep a skipped recipe under a preset.
                         if (recipe)
