@@ -82,12 +82,12 @@ internal sealed class FilterBar
         Image frameImage = clip.gameObject.AddComponent<Image>();
         frameImage.color = new Color32(0x2A, 0x24, 0x21, 0xFF);
 
-        Image? screenplayImage = gui.m_tabCraft.image;
-        if (screenplayImage && screenplayImage.sprite)
+        Image? tabImage = gui.m_tabCraft.image;
+        if (tabImage && tabImage.sprite)
         {
-            frameImage.sprite = screenplayImage.sprite;
-            frameImage.type = screenplayImage.type;
-            frameImage.pixelsPerUnitMultiplier = screenplayImage.pixelsPerUnitMultiplier;
+            frameImage.sprite = tabImage.sprite;
+            frameImage.type = tabImage.type;
+            frameImage.pixelsPerUnitMultiplier = tabImage.pixelsPerUnitMultiplier;
             // When the tab sprite is reused it is tinted lighter. Otherwise the plain dark colour
             // above stays.
             frameImage.color = new Color32(0xB5, 0xAB, 0x9D, 0xFF);
@@ -430,10 +430,10 @@ internal sealed class FilterBar
                 {
                     // A fresh local for each pass, so each lambda opens its own group rather than
                     // the last one.
-                    IGrouping<string, PresetOption> iteration = groups[i];
-                    AddChoice(content, i + 1, iteration.Key, IconShape.ChevronRight,
-                        iteration.Any(option => option.Id == selectedId),
-                        () => ShowPage(iteration.Key));
+                    IGrouping<string, PresetOption> grouping = groups[i];
+                    AddChoice(content, i + 1, grouping.Key, IconShape.ChevronRight,
+                        grouping.Any(option => option.Id == selectedId),
+                        () => ShowPage(grouping.Key));
                 }
             }
             else
