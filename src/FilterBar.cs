@@ -24,9 +24,10 @@ internal sealed class FilterBar
     private readonly PresetMenu presets;
 
     /// <summary>
-    /// The bool cast is Unity's destroyed-object check, so this is false once the field is gone.
+    /// Unity's bool conversion is its destroyed-object check, so this is false once the field is
+    /// gone.
     /// </summary>
-    public bool IsFocused => (bool)input && input.isActiveAndEnabled && input.isFocused;
+    public bool IsFocused => input && input.isActiveAndEnabled && input.isFocused;
     public float PresetReservedHeight { get; private set; }
 
     public static FilterBar? Create(
@@ -289,7 +290,7 @@ internal sealed class FilterBar
 
             control = CreateRect("Presets", header);
             control.gameObject.SetActive(false);
-            PlaceBelow(control, 4f, RowHeight);
+            PlaceBelow(control, Gap, RowHeight);
 
             Image image = control.gameObject.AddComponent<Image>();
             image.sprite = background.sprite;
@@ -581,7 +582,7 @@ internal sealed class FilterBar
                 float side = navigation ? 0f : 1f;
                 chevron.anchorMin = new Vector2(side, 0f);
                 chevron.anchorMax = new Vector2(side, 1f);
-                chevron.offsetMin = new Vector2(navigation ? 4f : -26f, 0f);
+                chevron.offsetMin = new Vector2(navigation ? 4f : -ClearWidth, 0f);
                 chevron.offsetMax = new Vector2(navigation ? RowHeight : -4f, 0f);
 
                 ControlIcon icon = chevron.gameObject.AddComponent<ControlIcon>();
