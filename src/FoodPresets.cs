@@ -22,7 +22,9 @@ internal static class FoodPresets
 
     public static FoodPreset FromEffects(bool health, bool stamina, bool eitr)
     {
-        return (FoodPreset)((health ? 1 : 0) | (stamina ? 2 : 0) | (eitr ? 4 : 0));
+        return (health ? FoodPreset.Health : FoodPreset.None)
+            | (stamina ? FoodPreset.Stamina : FoodPreset.None)
+            | (eitr ? FoodPreset.Eitr : FoodPreset.None);
     }
 }
 
